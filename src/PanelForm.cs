@@ -198,6 +198,11 @@ namespace DraveRia
 		        this.MenuWebPage.Visibility = Visibility.Collapsed;
 
             RestoreSetting();
+
+            Timer = new DispatcherTimer();
+            Timer.Interval = TimeSpan.FromSeconds(1);
+            Timer.Tick += new EventHandler(Timer_Tick);
+            Timer.Start();
         }
 
         /// <summary>
@@ -282,99 +287,7 @@ namespace DraveRia
                         CurnRatio = Convert.ToInt32(Pg_RegKey.GetValue("AspectRatio"));
                         m_bAutoRatio = Convert.ToBoolean(Pg_RegKey.GetValue("AutoRatio"));
 
-                        PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-                        
-                        Dictionary<string, object> Val1 = new Dictionary<string, object>();
-                        Val1.Add("VALUE", bDisableAero);
-                        string Key1 = "Desktop_Win_Options_DisableAero";
-                        nManager.PostNotification(Key1, Val1);
-
-                        Dictionary<string, object> Val2 = new Dictionary<string, object>();
-                        Val2.Add("VALUE", iFPSConstraint);
-                        string Key2 = "PM_Feature_Video_FPS";
-                        nManager.PostNotification(Key2, Val2);
-
-                        string strFilterName = "Default";
-                        string strEncoderName = "Default";
-                        // The hardware encoder is used only when it is enabled and index 1 is
-                        // chosen. Every other combination posts "Default" for both the filter and
-                        // the encoder.
-                        if (bEnableHWEncoder == true && iHWEncIdx == 1)
-                        {
-                            strFilterName = "VSP_Filter_IPPNV12";
-                            strEncoderName = "VideoStream_Encoder_Video_MFX264";
-                        }
-                        
-                        Val2 = new Dictionary<string, object>();
-                        Val2.Add("VALUE", strEncoderName);
-                        Key2 = "PM_VSP_VSVideoEncoder_Name";
-                        nManager.PostNotification(Key2, Val2);
-
-                        Val2 = new Dictionary<string, object>();
-                        Val2.Add("VALUE", strFilterName);
-                        Key2 = "PM_VSP_VSPFilter_Name";
-                        nManager.PostNotification(Key2, Val2);
-
-                        uint uiFlags = 0;
-
-                        Val2 = new Dictionary<string, object>();
-                        
-                        // The profile index from the registry is passed through only for 1 to 4.
-                        // Any non-zero index still sets the 16384 flag bit, but an index above 4
-                        // adds no Profile entry.
-                        if (iEO_ProfileIdx != 0)
-                        {
-                            uiFlags |= 16384;
-                            if (iEO_ProfileIdx == 1)
-                                Val2.Add("PM_VS_VideoEncoder_Option_Profile", 1);
-                            else if (iEO_ProfileIdx == 2)
-                                Val2.Add("PM_VS_VideoEncoder_Option_Profile", 2);
-                            else if (iEO_ProfileIdx == 3)
-                                Val2.Add("PM_VS_VideoEncoder_Option_Profile", 3);
-                            else if (iEO_ProfileIdx == 4)
-                                Val2.Add("PM_VS_VideoEncoder_Option_Profile", 4);
-                        }
-
-                        // Bit 2 announces a bit rate override. The default of -1 also counts as
-                        // non-zero here, so -1 is posted as the bit rate unless the registry holds
-                        // 0.
-                        if (iEO_BitRate != 0)
-                        {
-                            uiFlags |= 2;
-                            Val2.Add("PM_VS_VideoEncoder_Option_BitRate", iEO_BitRate);
-                        }
-                           
-                        // The flags word is always posted, even as 0, so the encoder option set is
-                        // replaced on every restore.
-                        Val2.Add("PM_VS_VideoEncoder_Option_Flags", uiFlags);
-
-                        string Key3 = "PM_VS_VideoEncoder_OptionSet_OEM";
-                        nManager.PostNotification(Key3, Val2);  
-
-                        // The registry stores "disable", while the notification expects "enable
-                        // blending", so the value is inverted here.
-                        Val1 = new Dictionary<string, object>();
-                        if (bDisableOverlayBlending)
-                            Val1.Add("VALUE", false);
-                        else
-                            Val1.Add("VALUE", true);
-                        string Key4 = "PM_Desktop_Config_Overlay_Blending";
-                        nManager.PostNotification(Key4, Val1);
-
-                        Dictionary<string, object> Val3 = new Dictionary<string, object>();
-                        Val3.Add("VALUE", m_bExtendedMode);
-                        string Key5 = "PM_Desktop_Extended";
-                        nManager.PostNotification(Key5, Val3);
-
-                        Dictionary<string, object> Val4 = new Dictionary<string, object>();
-                        Val4.Add("VALUE", m_bMirrorMainDisplay);
-                        string Key6 = "PM_Desktop_MirrorMain";
-                        nManager.PostNotification(Key6, Val4);
-
-                        Dictionary<string, object> Val5 = new Dictionary<string, object>();
-                        Val5.Add("VALUE", m_bAutoAdj);
-                        string Key7 = "PM_Desktop_Auto_Adjust";
-                        nManager.PostNotification(Key7, Val5);
+                        PostSetting();
                     }
                 }
                 else
@@ -382,6 +295,135 @@ namespace DraveRia
                     Pg_RegKey.SetValue("AutoSave", m_bAutoSave);
                 }
             }
+        }
+
+        /// <summary>
+        /// RestoreSetting's counterpart: writes AutoSave and, while it is on, every value that
+        /// RestoreSetting reads, under the same names.
+        /// </summary>
+        public void SaveSetting()
+        {
+            RegistryKey Pg_RegKey = Registry.CurrentUser.OpenSubKey(RegKey, true);
+            if (Pg_RegKey != null)
+            {
+                Pg_RegKey.SetValue("AutoSave", m_bAutoSave);
+                if (m_bAutoSave == true)
+                {
+                    Pg_RegKey.SetValue("AutoAdj", m_bAutoAdj);
+                    Pg_RegKey.SetValue("MirrorMain", m_bMirrorMainDisplay);
+                    Pg_RegKey.SetValue("ExtendMode", m_bExtendedMode);
+                    Pg_RegKey.SetValue("DisableAero", bDisableAero);
+                    Pg_RegKey.SetValue("EnableHWEncoder", bEnableHWEncoder);
+                    Pg_RegKey.SetValue("HWEncIdx", iHWEncIdx);
+                    Pg_RegKey.SetValue("FPSConstraint", iFPSConstraint);
+                    Pg_RegKey.SetValue("EO_BitRate", iEO_BitRate);
+                    Pg_RegKey.SetValue("EO_Profile", iEO_ProfileIdx);
+                    Pg_RegKey.SetValue("DisableOverlayBlending", bDisableOverlayBlending);
+                    Pg_RegKey.SetValue("AspectRatio", CurnRatio);
+                    Pg_RegKey.SetValue("AutoRatio", m_bAutoRatio);
+                }
+                Pg_RegKey.Close();
+            }
+        }
+
+        /// <summary>
+        /// Posts the restored or chosen options to the engine.
+        /// </summary>
+        public void PostSetting()
+        {
+            PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
+            
+            Dictionary<string, object> Val1 = new Dictionary<string, object>();
+            Val1.Add("VALUE", bDisableAero);
+            string Key1 = "Desktop_Win_Options_DisableAero";
+            nManager.PostNotification(Key1, Val1);
+
+            Dictionary<string, object> Val2 = new Dictionary<string, object>();
+            Val2.Add("VALUE", iFPSConstraint);
+            string Key2 = "PM_Feature_Video_FPS";
+            nManager.PostNotification(Key2, Val2);
+
+            string strFilterName = "Default";
+            string strEncoderName = "Default";
+            // The hardware encoder is used only when it is enabled and index 1 is
+            // chosen. Every other combination posts "Default" for both the filter and
+            // the encoder.
+            if (bEnableHWEncoder == true && iHWEncIdx == 1)
+            {
+                strFilterName = "VSP_Filter_IPPNV12";
+                strEncoderName = "VideoStream_Encoder_Video_MFX264";
+            }
+            
+            Val2 = new Dictionary<string, object>();
+            Val2.Add("VALUE", strEncoderName);
+            Key2 = "PM_VSP_VSVideoEncoder_Name";
+            nManager.PostNotification(Key2, Val2);
+
+            Val2 = new Dictionary<string, object>();
+            Val2.Add("VALUE", strFilterName);
+            Key2 = "PM_VSP_VSPFilter_Name";
+            nManager.PostNotification(Key2, Val2);
+
+            uint uiFlags = 0;
+
+            Val2 = new Dictionary<string, object>();
+            
+            // The profile index from the registry is passed through only for 1 to 4.
+            // Any non-zero index still sets the 16384 flag bit, but an index above 4
+            // adds no Profile entry.
+            if (iEO_ProfileIdx != 0)
+            {
+                uiFlags |= 16384;
+                if (iEO_ProfileIdx == 1)
+                    Val2.Add("PM_VS_VideoEncoder_Option_Profile", 1);
+                else if (iEO_ProfileIdx == 2)
+                    Val2.Add("PM_VS_VideoEncoder_Option_Profile", 2);
+                else if (iEO_ProfileIdx == 3)
+                    Val2.Add("PM_VS_VideoEncoder_Option_Profile", 3);
+                else if (iEO_ProfileIdx == 4)
+                    Val2.Add("PM_VS_VideoEncoder_Option_Profile", 4);
+            }
+
+            // Bit 2 announces a bit rate override. The default of -1 also counts as
+            // non-zero here, so -1 is posted as the bit rate unless the registry holds
+            // 0.
+            if (iEO_BitRate != 0)
+            {
+                uiFlags |= 2;
+                Val2.Add("PM_VS_VideoEncoder_Option_BitRate", iEO_BitRate);
+            }
+               
+            // The flags word is always posted, even as 0, so the encoder option set is
+            // replaced on every restore.
+            Val2.Add("PM_VS_VideoEncoder_Option_Flags", uiFlags);
+
+            string Key3 = "PM_VS_VideoEncoder_OptionSet_OEM";
+            nManager.PostNotification(Key3, Val2);  
+
+            // The registry stores "disable", while the notification expects "enable
+            // blending", so the value is inverted here.
+            Val1 = new Dictionary<string, object>();
+            if (bDisableOverlayBlending)
+                Val1.Add("VALUE", false);
+            else
+                Val1.Add("VALUE", true);
+            string Key4 = "PM_Desktop_Config_Overlay_Blending";
+            nManager.PostNotification(Key4, Val1);
+
+            Dictionary<string, object> Val3 = new Dictionary<string, object>();
+            Val3.Add("VALUE", m_bExtendedMode);
+            string Key5 = "PM_Desktop_Extended";
+            nManager.PostNotification(Key5, Val3);
+
+            Dictionary<string, object> Val4 = new Dictionary<string, object>();
+            Val4.Add("VALUE", m_bMirrorMainDisplay);
+            string Key6 = "PM_Desktop_MirrorMain";
+            nManager.PostNotification(Key6, Val4);
+
+            Dictionary<string, object> Val5 = new Dictionary<string, object>();
+            Val5.Add("VALUE", m_bAutoAdj);
+            string Key7 = "PM_Desktop_Auto_Adjust";
+            nManager.PostNotification(Key7, Val5);
         }
 
         /// <summary>
@@ -570,11 +612,12 @@ namespace DraveRia
         }
 
         /// <summary>
-        /// Closing this window ends the whole process, including the setup window and any running
-        /// session.
+        /// Closing this window saves the settings and ends the whole process, including the setup
+        /// window and any running session.
         /// </summary>
         private void PanelForm_Closed(object sender, System.EventArgs e)
         {
+            SaveSetting();
             Environment.Exit(0);
         }
 
@@ -800,10 +843,8 @@ namespace DraveRia
 
             IsPresentationMode = true;
             IsVideoMode = false;
-            // This item paints the opposite entry red. It is the reverse of the setup-button
-            // handler, which highlights the active mode.
-            MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
-            MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);   
+            MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
+            MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);   
         }
 
         private void MenuVideoMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -818,8 +859,8 @@ namespace DraveRia
 
             IsPresentationMode = false;
             IsVideoMode = true;
-            MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
-            MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);            
+            MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
+            MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);            
         }
 
         /// <summary>
@@ -975,10 +1016,12 @@ namespace DraveRia
 
         private void BackToMirror_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            // Only the flag and this item are reset here. The Zoom In and Mirror Specific Area
-            // colours keep their last state.
+            // Zoom ends: the flag, this item and the Zoom In and Mirror Specific Area colours are
+            // reset, as Esc does.
             m_bMirrorSpecificArea = false;
             BackToMirror.Visibility = Visibility.Collapsed;
+            MirrorSpecificArea.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
+            MenuZoomIn.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bMirrorSpecificArea);

@@ -30,6 +30,9 @@ namespace DraveRia
         public SetupWindow()
         {
             InitializeComponent();
+            // GmailSetting's sign-in grid leaves its own window for the Server Setting tab.
+            GmailSettingSF.Content = null;
+            svGmailSetup.Content = GmailSettingSF.grBase;
             tcSetup.SelectionChanged += new SelectionChangedEventHandler(tcSetup_SelectionChanged);
             brBase.MouseLeftButtonDown += new MouseButtonEventHandler(brBase_MouseLeftButtonDown);
             
