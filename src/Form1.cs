@@ -10,8 +10,8 @@ namespace DraveRia
 {
     /// <summary>
     /// A half-transparent form over the mirrored screen: the user drags the area to zoom into.
-    /// On release the area is posted in screen coordinates and the panel comes back; Esc brings
-    /// the panel back without an area.
+    /// On release the area is posted in screen coordinates and the panel comes back; Esc, or a
+    /// click without a drag, brings the panel back with zoom turned off.
     /// </summary>
     public class Form1 : Form
     {
@@ -74,6 +74,11 @@ namespace DraveRia
                 return;
             }
             m_bDragging = false;
+            if (m_Area.Width == 0 || m_Area.Height == 0)
+            {
+                CancelZoom();
+                return;
+            }
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", RectangleToScreen(m_Area));
@@ -90,14 +95,22 @@ namespace DraveRia
             base.OnKeyDown(e);
             if (e.KeyCode == Keys.Escape)
             {
-                BackToPanel();
+                CancelZoom();
             }
         }
 
+        // The panel's Back To Mirror item turns zoom off, hides itself and posts that.
+        private void CancelZoom()
+        {
+            InstanceRef.BackToMirror.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.MenuItem.ClickEvent));
+            BackToPanel();
+        }
+
+        // The form closes before the panel shows: showing the panel holds the UI thread for 2 s.
         private void BackToPanel()
         {
-            InstanceRef.Show();
             this.Close();
+            InstanceRef.Show();
         }
     }
 }

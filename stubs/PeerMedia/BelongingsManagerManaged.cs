@@ -1,5 +1,5 @@
 // Stand-in for the maker's PeerMedia receiver discovery: instead of the LAN it reads
-// receivers.txt every 2 seconds on a background thread.
+// receivers.txt every 2 seconds on a background thread, and with it the remote's keys (remote.txt).
 using System.Collections.Generic;
 using System.Threading;
 
@@ -65,6 +65,7 @@ namespace PeerMedia
                     data.Add("CHECKPOINT", PMCheckPointType.PMCheckPointType_SignalConnected);
                     nnm.PostNotification("Notification_CheckPoints", data);
                 }
+                m_Player.GetCommandManager().PressRemoteKeys();
             }
             while (!stop.WaitOne(2000));
         }

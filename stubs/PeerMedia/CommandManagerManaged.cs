@@ -1,5 +1,7 @@
 // Stand-in for the maker's PeerMedia command channel to a receiver: the listed receiver answers
 // from the settings it keeps; the answer reaches the handler on a worker thread.
+// The receiver's remote is remote.txt beside the program, one key a line (PageUp or PageDown): the
+// scan reads and deletes it every 2 seconds and calls the handlers registered under each key.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -71,7 +73,7 @@ namespace PeerMedia
             return reply;
         }
 
-        // Handlers for the commands that the receiver's remote sends; the stand-in has no remote.
+        // Handlers for the commands that the receiver's remote sends.
         public void AddCommandHandler(string name, CommandHandler handler)
         {
             lock (m_Handlers)
@@ -90,6 +92,35 @@ namespace PeerMedia
                 if (m_Handlers.TryGetValue(name, out current))
                 {
                     m_Handlers[name] = current - handler;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called by the scan: each key pressed on the remote since the last scan, in order, reaches
+        /// the handlers registered under its name, with the name as the "VALUE" entry of InData.
+        /// A key that no handler is registered for is dropped.
+        /// </summary>
+        internal void PressRemoteKeys()
+        {
+            string[] keys = Receiver.ReadLines("remote.txt", true);
+            if (keys == null)
+            {
+                return;
+            }
+            foreach (string line in keys)
+            {
+                string key = line.Trim();
+                CommandHandler handler;
+                lock (m_Handlers)
+                {
+                    m_Handlers.TryGetValue(key, out handler);
+                }
+                if (handler != null)
+                {
+                    Dictionary<string, object> inData = new Dictionary<string, object>();
+                    inData.Add("VALUE", key);
+                    handler(inData, new Dictionary<string, object>());
                 }
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for the TV receivers on the LAN: the ones listed in receivers.txt beside the program
 // (one a line: name,address,login code), each keeping its settings per address. No network.
+// A read that fails (an editor holds the file) keeps the receivers of the last read that succeeded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,27 +22,29 @@ namespace PeerMedia
         public int m_RadioBand = 0;
 
         private static readonly Dictionary<string, Receiver> m_Known = new Dictionary<string, Receiver>();
+        private static List<Receiver> m_LastListed = new List<Receiver>();
 
         /// <summary>
         /// The receivers switched on now: those that receivers.txt lists. A missing file lists none.
+        /// Callers only read the list.
         /// </summary>
         public static List<Receiver> Listed()
         {
+            string[] lines = ReadLines("receivers.txt", false);
             List<Receiver> listed = new List<Receiver>();
-            string path = AppDomain.CurrentDomain.BaseDirectory + "receivers.txt";
-            if (!File.Exists(path))
+            lock (m_Known)
             {
-                return listed;
-            }
-            foreach (string line in File.ReadAllLines(path))
-            {
-                string[] fields = line.Split(',');
-                if (fields.Length < 3 || fields[1].Trim() == "")
+                if (lines == null)
                 {
-                    continue;
+                    return m_LastListed;
                 }
-                lock (m_Known)
+                foreach (string line in lines)
                 {
+                    string[] fields = line.Split(',');
+                    if (fields.Length < 3 || fields[1].Trim() == "")
+                    {
+                        continue;
+                    }
                     Receiver receiver;
                     if (!m_Known.TryGetValue(fields[1].Trim(), out receiver))
                     {
@@ -53,8 +56,36 @@ namespace PeerMedia
                     receiver.m_LoginCode = fields[2].Trim();
                     listed.Add(receiver);
                 }
+                m_LastListed = listed;
+                return listed;
             }
-            return listed;
+        }
+
+        /// <summary>
+        /// The lines of the named file beside the program, none when it is missing, or null when the
+        /// read fails. With delete, the file is deleted after the read; if that fails, null too, and
+        /// the file stays for the next read.
+        /// </summary>
+        internal static string[] ReadLines(string name, bool delete)
+        {
+            string path = AppDomain.CurrentDomain.BaseDirectory + name;
+            try
+            {
+                if (!File.Exists(path))
+                {
+                    return new string[0];
+                }
+                string[] lines = File.ReadAllLines(path);
+                if (delete)
+                {
+                    File.Delete(path);
+                }
+                return lines;
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
