@@ -1017,7 +1017,7 @@ namespace DraveRia
         private void BackToMirror_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
             // Zoom ends: the flag, this item and the Zoom In and Mirror Specific Area colours are
-            // reset, as Esc does.
+            // reset. Form1 raises this Click too, for Esc or a click without a drag.
             m_bMirrorSpecificArea = false;
             BackToMirror.Visibility = Visibility.Collapsed;
             MirrorSpecificArea.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
