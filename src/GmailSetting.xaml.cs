@@ -72,6 +72,7 @@ namespace DraveRia
                // Checked/Unchecked handlers are attached, keeps this restore from writing the
                // value straight back.
                cbSaveLoginData.IsChecked = Convert.ToBoolean(rk.GetValue("SaveGmailAccount", false));
+               rk.Close();
            }
                cbSaveLoginData.Checked += new RoutedEventHandler(cbSaveLoginData_Checked);
                cbSaveLoginData.Unchecked += new RoutedEventHandler(cbSaveLoginData_Unchecked);
@@ -190,6 +191,7 @@ namespace DraveRia
                // IsChecked is already the new state when this runs, so the stored value matches
                // the box.
                rk.SetValue("SaveGmailAccount" , cbSaveLoginData.IsChecked );
+               rk.Close();
             }           
         }
 
@@ -200,6 +202,7 @@ namespace DraveRia
             if (rk != null)
             {
                 rk.SetValue("SaveGmailAccount", cbSaveLoginData.IsChecked);
+                rk.Close();
             }
         }
 

@@ -158,6 +158,7 @@ namespace DraveRia
             {
                 //default language
                 Language = Convert.ToString(Pg_RegKey.GetValue("Language", "English"));
+                Pg_RegKey.Close();
             }
 
             // Order matters. FunctionSwitch must run before the menu visibility checks below, and
@@ -286,6 +287,9 @@ namespace DraveRia
                         bDisableOverlayBlending = Convert.ToBoolean(Pg_RegKey.GetValue("DisableOverlayBlending"));
                         CurnRatio = Convert.ToInt32(Pg_RegKey.GetValue("AspectRatio"));
                         m_bAutoRatio = Convert.ToBoolean(Pg_RegKey.GetValue("AutoRatio"));
+                        // A saved mirror-extend mode needs a second monitor. With one, CheckMonitors
+                        // falls back to mirror main, as it does when a monitor is removed.
+                        CheckMonitors();
 
                         PostSetting();
                     }
@@ -294,6 +298,7 @@ namespace DraveRia
                 {
                     Pg_RegKey.SetValue("AutoSave", m_bAutoSave);
                 }
+                Pg_RegKey.Close();
             }
         }
 
@@ -1482,8 +1487,8 @@ namespace DraveRia
             imPlay.ToolTip = "Play";
 
             GmailSetting.m_pPMPlayer.StopMedia();
-            // The ShowVideo window is dropped without Close here, while the exit paths close it
-            // first.
+            if (m_pShowVideo != null)
+                m_pShowVideo.Close();
             m_pShowVideo = null;
 
             if(isAllowAdvanceSetting == true )
@@ -1576,6 +1581,7 @@ namespace DraveRia
                 GetIniFile setting = new GetIniFile(InitWindow.UIFolder + "\\Position.ini");
                 // The ini stores 0 or 1. Any non-zero value means manual placement.
                 bool bManualPosition = Convert.ToBoolean(setting.GetIntValue("About", "FormPosManual", 1));
+                setting.Dispose();
                 if (bManualPosition == true)
                 {
                     af.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
@@ -1809,6 +1815,7 @@ namespace DraveRia
                 GetIniFile getString = new GetIniFile(System.Windows.Forms.Application.StartupPath + @"\Language\" + Language + ".lng");
 
                 string str = Convert.ToString(getString.GetStrValue("Language", index, string.Empty));
+                getString.Dispose();
 
                 if (str == string.Empty) str = Defaultstring;
 
