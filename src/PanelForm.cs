@@ -1165,77 +1165,77 @@ namespace DraveRia
 
         private void r_NTSC_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(1);
+            this.setResolution((int)ResolutionEnum.NTSC);
         }
 
         private void r_PAL_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(2);
+            this.setResolution((int)ResolutionEnum.PAL);
         }
 
         private void r_480P_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(3);
+            this.setResolution((int)ResolutionEnum._480P);
         }
 
         private void r_576P_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(4);
+            this.setResolution((int)ResolutionEnum._576P);
         }
 
         private void r_720P_50_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(5);
+            this.setResolution((int)ResolutionEnum._720P_50Hz);
         }
 
         private void r_720P_60_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(6);
+            this.setResolution((int)ResolutionEnum._720P_60Hz);
         }
 
         private void r_1080i_50_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(7);
+            this.setResolution((int)ResolutionEnum._1080i_50Hz);
         }
 
         private void r_1080i_60_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(8);
+            this.setResolution((int)ResolutionEnum._1080i_60Hz);
         }
 
         private void r_1080P_50_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(9);
+            this.setResolution((int)ResolutionEnum._1080P_50Hz);
         }
 
         private void r_1080P_60_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(10);
+            this.setResolution((int)ResolutionEnum._1080P_60Hz);
         }
 
         private void r_800X600_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(11);
+            this.setResolution((int)ResolutionEnum._800X600);
         }
 
         private void r_1024X768_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(12);
+            this.setResolution((int)ResolutionEnum._1024X768);
         }
 
         private void r_1280X800_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(13);
+            this.setResolution((int)ResolutionEnum._1280X800);
         }
 
         private void r_1280X1024_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(14);
+            this.setResolution((int)ResolutionEnum._1280X1024);
         }
 
         private void r_1366X768_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            this.setResolution(15);
+            this.setResolution((int)ResolutionEnum._1366X768);
         }
 
         private void webConfiguration_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -2525,105 +2525,105 @@ namespace DraveRia
                         // 0.
                         switch ((int)itemData.Value)
                         {
-                            case 1:
+                            case (int)ResolutionEnum.NTSC:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//NTSC
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 2:
+                            case (int)ResolutionEnum.PAL:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//PAL
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 3:
+                            case (int)ResolutionEnum._480P:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//480P
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 4:
+                            case (int)ResolutionEnum._576P:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//576P
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 5:
+                            case (int)ResolutionEnum._720P_50Hz:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//720P_50Hz
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 6:
+                            case (int)ResolutionEnum._720P_60Hz:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//720P 60Hz
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 7:
+                            case (int)ResolutionEnum._1080i_50Hz:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//1080i 50Hz
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 8:
+                            case (int)ResolutionEnum._1080i_60Hz:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//1080i 60Hz
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 9:
+                            case (int)ResolutionEnum._1080P_50Hz:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//1080P_50Hz
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 10:
+                            case (int)ResolutionEnum._1080P_60Hz:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//1080P_60Hz
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 11:
+                            case (int)ResolutionEnum._800X600:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_4_3_LETTERBOX;	//800x600
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 12:
+                            case (int)ResolutionEnum._1024X768:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_4_3_LETTERBOX;	//1024x768
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 13:
+                            case (int)ResolutionEnum._1280X800:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_10;	//1280x800
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 14:
+                            case (int)ResolutionEnum._1280X1024:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_4_3_LETTERBOX;	//1280x1024
                                     }
                                    , DispatcherPriority.ApplicationIdle);
                                     break;
-                            case 15:
+                            case (int)ResolutionEnum._1366X768:
                                     this.Dispatcher.Invoke(() =>
                                     {
                                         this.CurnRatio = (int)PMSAspectRatio.PMS_AR_16_9;	//1366x768
