@@ -53,10 +53,9 @@ namespace DraveRia
             LogPath = InitWindow.SettingFolder + "PMPlayer.log";
             Dictionary<string, object> data = new Dictionary<string, object>();
             data.Add("VALUE", LogPath);
-            string notificationName = "PM_Player_Config_LogFile";
             // The log file path is posted before the player is constructed and initialised, so the
             // player can pick it up when it starts.
-            nnm.PostNotification(notificationName, data);
+            nnm.PostNotification("PM_Player_Config_LogFile", data);
             m_pPMPlayer = new PMPlayerManaged();
             m_pPMPlayer.Init();
             m_pBelongingsManager = m_pPMPlayer.GetBelongingsManager();

@@ -233,13 +233,11 @@ namespace DraveRia
 
                 Dictionary<string, object> Val1 = new Dictionary<string, object>();
                 Val1.Add("VALUE", m_bExtendedMode);
-                string Key1 = "PM_Desktop_Extended";
-                nManager.PostNotification(Key1, Val1);
+                nManager.PostNotification("PM_Desktop_Extended", Val1);
 
                 Dictionary<string, object> Val2 = new Dictionary<string, object>();
                 Val2.Add("VALUE", m_bMirrorMainDisplay);
-                string Key2 = "PM_Desktop_MirrorMain";
-                nManager.PostNotification(Key2, Val2);
+                nManager.PostNotification("PM_Desktop_MirrorMain", Val2);
 
                 // change menu display
                 MenuExtend.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -340,13 +338,11 @@ namespace DraveRia
             
             Dictionary<string, object> Val1 = new Dictionary<string, object>();
             Val1.Add("VALUE", bDisableAero);
-            string Key1 = "Desktop_Win_Options_DisableAero";
-            nManager.PostNotification(Key1, Val1);
+            nManager.PostNotification("Desktop_Win_Options_DisableAero", Val1);
 
             Dictionary<string, object> Val2 = new Dictionary<string, object>();
             Val2.Add("VALUE", iFPSConstraint);
-            string Key2 = "PM_Feature_Video_FPS";
-            nManager.PostNotification(Key2, Val2);
+            nManager.PostNotification("PM_Feature_Video_FPS", Val2);
 
             string strFilterName = "Default";
             string strEncoderName = "Default";
@@ -361,13 +357,11 @@ namespace DraveRia
             
             Val2 = new Dictionary<string, object>();
             Val2.Add("VALUE", strEncoderName);
-            Key2 = "PM_VSP_VSVideoEncoder_Name";
-            nManager.PostNotification(Key2, Val2);
+            nManager.PostNotification("PM_VSP_VSVideoEncoder_Name", Val2);
 
             Val2 = new Dictionary<string, object>();
             Val2.Add("VALUE", strFilterName);
-            Key2 = "PM_VSP_VSPFilter_Name";
-            nManager.PostNotification(Key2, Val2);
+            nManager.PostNotification("PM_VSP_VSPFilter_Name", Val2);
 
             uint uiFlags = 0;
 
@@ -402,8 +396,7 @@ namespace DraveRia
             // replaced on every restore.
             Val2.Add("PM_VS_VideoEncoder_Option_Flags", uiFlags);
 
-            string Key3 = "PM_VS_VideoEncoder_OptionSet_OEM";
-            nManager.PostNotification(Key3, Val2);  
+            nManager.PostNotification("PM_VS_VideoEncoder_OptionSet_OEM", Val2);  
 
             // The registry stores "disable", while the notification expects "enable
             // blending", so the value is inverted here.
@@ -412,23 +405,19 @@ namespace DraveRia
                 Val1.Add("VALUE", false);
             else
                 Val1.Add("VALUE", true);
-            string Key4 = "PM_Desktop_Config_Overlay_Blending";
-            nManager.PostNotification(Key4, Val1);
+            nManager.PostNotification("PM_Desktop_Config_Overlay_Blending", Val1);
 
             Dictionary<string, object> Val3 = new Dictionary<string, object>();
             Val3.Add("VALUE", m_bExtendedMode);
-            string Key5 = "PM_Desktop_Extended";
-            nManager.PostNotification(Key5, Val3);
+            nManager.PostNotification("PM_Desktop_Extended", Val3);
 
             Dictionary<string, object> Val4 = new Dictionary<string, object>();
             Val4.Add("VALUE", m_bMirrorMainDisplay);
-            string Key6 = "PM_Desktop_MirrorMain";
-            nManager.PostNotification(Key6, Val4);
+            nManager.PostNotification("PM_Desktop_MirrorMain", Val4);
 
             Dictionary<string, object> Val5 = new Dictionary<string, object>();
             Val5.Add("VALUE", m_bAutoAdj);
-            string Key7 = "PM_Desktop_Auto_Adjust";
-            nManager.PostNotification(Key7, Val5);
+            nManager.PostNotification("PM_Desktop_Auto_Adjust", Val5);
         }
 
         /// <summary>
@@ -441,12 +430,11 @@ namespace DraveRia
             else
                 m_bCalStat = true;
 
-            string strCommand = "PMS_Command_Cal_Statistics";
            
             Dictionary<string, object> inData = new Dictionary<string, object>();
             inData["Cal_Statistics"] = m_bCalStat;
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnSetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "PMS_Command_Cal_Statistics", inData, OnReturnSetRes);
 
         }
 
@@ -484,8 +472,7 @@ namespace DraveRia
 
                 Dictionary<string, object> Val = new Dictionary<string, object>();
                 Val.Add("VALUE", m_bMirrorSpecificArea);
-                string Key = "PM_Desktop_MirrorArea";
-                nManager.PostNotification(Key, Val);
+                nManager.PostNotification("PM_Desktop_MirrorArea", Val);
             }
             
         }
@@ -763,12 +750,10 @@ namespace DraveRia
 
             if (IsVideoMode == true)
             {
-                int iProfile = 3;
                 Dictionary<string, object> Val1 = new Dictionary<string, object>();
-                Val1.Add("VALUE", iProfile);
-                string Key1 = "PM_VS_VideoEncoder_Profile";
+                Val1.Add("VALUE", 3);
                 PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-                nManager.PostNotification(Key1, Val1);
+                nManager.PostNotification("PM_VS_VideoEncoder_Profile", Val1);
 
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -776,12 +761,10 @@ namespace DraveRia
             }
             else
             {
-                int iProfile = 2;
                 Dictionary<string, object> Val1 = new Dictionary<string, object>();
-                Val1.Add("VALUE", iProfile);
-                string Key1 = "PM_VS_VideoEncoder_Profile";
+                Val1.Add("VALUE", 2);
                 PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-                nManager.PostNotification(Key1, Val1);
+                nManager.PostNotification("PM_VS_VideoEncoder_Profile", Val1);
 
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -839,12 +822,10 @@ namespace DraveRia
         /// </summary>
         private void MenuPresentationMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            int iProfile = 2;
             Dictionary<string, object> Val1 = new Dictionary<string, object>();
-            Val1.Add("VALUE", iProfile);
-            string Key1 = "PM_VS_VideoEncoder_Profile";
+            Val1.Add("VALUE", 2);
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key1, Val1);
+            nManager.PostNotification("PM_VS_VideoEncoder_Profile", Val1);
 
             IsPresentationMode = true;
             IsVideoMode = false;
@@ -855,12 +836,10 @@ namespace DraveRia
         private void MenuVideoMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
 
-            int iProfile = 3;
             Dictionary<string, object> Val1 = new Dictionary<string, object>();
-            Val1.Add("VALUE", iProfile);
-            string Key1 = "PM_VS_VideoEncoder_Profile";
+            Val1.Add("VALUE", 3);
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key1, Val1);
+            nManager.PostNotification("PM_VS_VideoEncoder_Profile", Val1);
 
             IsPresentationMode = false;
             IsVideoMode = true;
@@ -908,13 +887,11 @@ namespace DraveRia
 
             Dictionary<string, object> Val1 = new Dictionary<string, object>();
             Val1.Add("VALUE", m_bExtendedMode);
-            string Key1 = "PM_Desktop_Extended";
-            nManager.PostNotification(Key1, Val1);
+            nManager.PostNotification("PM_Desktop_Extended", Val1);
 
             Dictionary<string, object> Val2 = new Dictionary<string, object>();
             Val2.Add("VALUE", m_bMirrorMainDisplay);
-            string Key2 = "PM_Desktop_MirrorMain";
-            nManager.PostNotification(Key2, Val2);
+            nManager.PostNotification("PM_Desktop_MirrorMain", Val2);
 
             // change menu display
             MenuExtend.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
@@ -933,13 +910,11 @@ namespace DraveRia
 
             Dictionary<string, object> Val1 = new Dictionary<string, object>();
             Val1.Add("VALUE", m_bExtendedMode);
-            string Key1 = "PM_Desktop_Extended";
-            nManager.PostNotification(Key1, Val1);
+            nManager.PostNotification("PM_Desktop_Extended", Val1);
 
             Dictionary<string, object> Val2 = new Dictionary<string, object>();
             Val2.Add("VALUE", m_bMirrorMainDisplay);
-            string Key2 = "PM_Desktop_MirrorMain";
-            nManager.PostNotification(Key2, Val2);
+            nManager.PostNotification("PM_Desktop_MirrorMain", Val2);
 
             // change menu display
             MenuExtend.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -957,13 +932,11 @@ namespace DraveRia
 
             Dictionary<string, object> Val1 = new Dictionary<string, object>();
             Val1.Add("VALUE", m_bExtendedMode);
-            string Key1 = "PM_Desktop_Extended";
-            nManager.PostNotification(Key1, Val1);
+            nManager.PostNotification("PM_Desktop_Extended", Val1);
 
             Dictionary<string, object> Val2 = new Dictionary<string, object>();
             Val2.Add("VALUE", m_bMirrorMainDisplay);
-            string Key2 = "PM_Desktop_MirrorMain";
-            nManager.PostNotification(Key2, Val2);
+            nManager.PostNotification("PM_Desktop_MirrorMain", Val2);
 
             // change menu display
             MenuExtend.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -1015,8 +988,7 @@ namespace DraveRia
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bMirrorSpecificArea);
-            string Key = "PM_Desktop_MirrorArea";
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_MirrorArea", Val);
         }
 
         private void BackToMirror_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -1030,9 +1002,8 @@ namespace DraveRia
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bMirrorSpecificArea);
-            string Key = "PM_Desktop_MirrorArea";
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_MirrorArea", Val);
         }
 
         private void MenuAutoAdj_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -1054,9 +1025,8 @@ namespace DraveRia
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bAutoAdj);
-            string Key = "PM_Desktop_Auto_Adjust";
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_Auto_Adjust", Val);
         }
 
         private void MenuAutoSave_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -1143,9 +1113,8 @@ namespace DraveRia
 		m_bMirrorSpecificArea = false;
                  Dictionary<string, object> Val = new Dictionary<string, object>();
                  Val.Add("VALUE", m_bMirrorSpecificArea);
-                 string Key = "PM_Desktop_MirrorArea";
                  PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-                 nManager.PostNotification(Key, Val);
+                 nManager.PostNotification("PM_Desktop_MirrorArea", Val);
                  MenuZoomIn.Visibility = Visibility.Collapsed;
                 MirrorSpecificArea.Visibility = Visibility.Collapsed;
                 BackToMirror.Visibility = Visibility.Collapsed;
@@ -1509,9 +1478,8 @@ namespace DraveRia
 	        m_bMirrorSpecificArea = false;
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bMirrorSpecificArea);
-            string Key = "PM_Desktop_MirrorArea";
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_MirrorArea", Val);
             MenuZoomIn.Visibility = Visibility.Collapsed;
             MirrorSpecificArea.Visibility = Visibility.Collapsed;
             BackToMirror.Visibility = Visibility.Collapsed;
@@ -1653,9 +1621,8 @@ namespace DraveRia
 		m_bMirrorSpecificArea = false;
                 Dictionary<string, object> Val = new Dictionary<string, object>();
                 Val.Add("VALUE", m_bMirrorSpecificArea);
-                string Key = "PM_Desktop_MirrorArea";
                 PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-                nManager.PostNotification(Key, Val);
+                nManager.PostNotification("PM_Desktop_MirrorArea", Val);
                 MenuZoomIn.Visibility = Visibility.Collapsed;
                 MirrorSpecificArea.Visibility = Visibility.Collapsed;
                 BackToMirror.Visibility = Visibility.Collapsed;
@@ -1838,10 +1805,9 @@ namespace DraveRia
         {
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", iRes);
-            string Key = "PM_Desktop_RTD1185_Res";
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
 
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_RTD1185_Res", Val);
 
         }
         #endregion
@@ -1986,9 +1952,8 @@ namespace DraveRia
 
                 Dictionary<string, object> Val1 = new Dictionary<string, object>();
                 Val1.Add("VALUE", m_bAutoAdj);
-                string Key1 = "PM_Desktop_Auto_Adjust";
                 PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-                nManager.PostNotification(Key1, Val1);
+                nManager.PostNotification("PM_Desktop_Auto_Adjust", Val1);
 
                 ui_functions.Dispose();
             }
@@ -2074,11 +2039,10 @@ namespace DraveRia
         /// </summary>
         private void checkIPAddress(int rRes)
         {
-            string strCommand = "CheckIPAddress";
             Dictionary<string, object> inData = new Dictionary<string, object>();
             inData["Index"] = rRes;
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnCommandTestRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "CheckIPAddress", inData, OnCommandTestRes);
         
         }
 
@@ -2089,97 +2053,87 @@ namespace DraveRia
         /// </summary>
         private void setResolution(int rRes)
         {
-            string strCommand = "SetResolution";
             Dictionary<string, object> inData = new Dictionary<string, object>();
             inData["Index"] = rRes;
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnSetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "SetResolution", inData, OnReturnSetRes);
             SendRTD1185Res(rRes);
          
         }
 
         private void setAudioMute(int rMute)
         {
-            string strCommand = "SetAudioMute";
             Dictionary<string, object> inData = new Dictionary<string, object>();
             inData["Index"] = rMute;
             
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnSetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "SetAudioMute", inData, OnReturnSetRes);
            
          
         }
 
         private void getAudioMute(int rMute)
         {
-            string strCommand = "GetAudioMute";
             Dictionary<string, object> inData = new Dictionary<string, object>();
 
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnGetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "GetAudioMute", inData, OnReturnGetRes);
         }
 
         private void getAudioVolume(int rVolume)
         {
-            string strCommand = "GetAudioVolume";
             Dictionary<string, object> inData = new Dictionary<string, object>();
 
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnGetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "GetAudioVolume", inData, OnReturnGetRes);
 
         }
 
         private void setAudioVolume(int rVolume)
         {
-            string strCommand = "SetAudioVolume";
             Dictionary<string, object> inData = new Dictionary<string, object>();
             inData["Index"] = rVolume;
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnSetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "SetAudioVolume", inData, OnReturnSetRes);
 
         }
 
         private void getOutputType(int rRes)
         {
-            string strCommand = "GetOutputType";
             Dictionary<string, object> inData = new Dictionary<string, object>();
 
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnGetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "GetOutputType", inData, OnReturnGetRes);
         }
 
         private void getResolution(int rRes)
         {
-            string strCommand = "GetResolution";
             Dictionary<string, object> inData = new Dictionary<string, object>();
 
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnGetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "GetResolution", inData, OnReturnGetRes);
         }
 
         private void initRatio()
         {
-            string strCommand = "GetResolution";
             Dictionary<string, object> inData = new Dictionary<string, object>();
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnInitRatio);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "GetResolution", inData, OnInitRatio);
         }
 
         private void setAspectRatio(int rRatio)
         {
-            string strCommand = "SetAspectRatio";
             Dictionary<string, object> inData = new Dictionary<string, object>();
             inData["Index"] = rRatio;
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnSetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "SetAspectRatio", inData, OnReturnSetRes);
         }
 
         private void getRadioBand(int rBand)
         {
-            string strCommand = "GetRadioBand";
             Dictionary<string, object> inData = new Dictionary<string, object>();
 
 
-            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnGetRes);
+            GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "GetRadioBand", inData, OnReturnGetRes);
         }
 
 	/// <summary>
@@ -2188,10 +2142,9 @@ namespace DraveRia
 	/// </summary>
 	public bool CheckLoginCode()
 	{
-		 string strCommand = "CheckLoginCode";
          	 Dictionary<string, object> inData = new Dictionary<string, object>();
 
-		 return GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, strCommand, inData, OnReturnCheckCode);
+		 return GmailSetting.m_pCommandManager.IssueAuthorizedCommand(this.Record, "CheckLoginCode", inData, OnReturnCheckCode);
 	}
 
         private void OnReturnSetRes(Dictionary<string, object> InData, Dictionary<string, object> OutData)
@@ -2780,9 +2733,8 @@ namespace DraveRia
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bAutoAdj);
-            string Key = "PM_Desktop_Auto_Adjust";
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_Auto_Adjust", Val);
         }
 
         private void AutoAdjResOff_Click(object sender, RoutedEventArgs e)
@@ -2794,9 +2746,8 @@ namespace DraveRia
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
             Val.Add("VALUE", m_bAutoAdj);
-            string Key = "PM_Desktop_Auto_Adjust";
             PeerMedia.NotificationManagerManaged nManager = PeerMedia.NotificationManagerManaged.defaultNotificationManager();
-            nManager.PostNotification(Key, Val);
+            nManager.PostNotification("PM_Desktop_Auto_Adjust", Val);
 	    
 
         }
