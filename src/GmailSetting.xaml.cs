@@ -89,11 +89,10 @@ namespace DraveRia
                    if (GmailAccountList[i]!="")
                        cbGmailUseName.Items.Add(GmailAccountList[i]);
                }
-               bool isP2PStreaming = CheckProcessExist();
               
                // The service is started only while a process named "ScreenShare Diagnostics" is
                // running at construction time.
-               if (isP2PStreaming)
+               if (CheckProcessExist())
                {
                    m_pPMPlayer.StartService(); 
                }
@@ -141,8 +140,7 @@ namespace DraveRia
                     {
                         if (GmailAccountList[i] != "")
                         {
-                            string str = cbGmailUseName.Text;
-                            if (str == GmailAccountList[i])
+                            if (cbGmailUseName.Text == GmailAccountList[i])
                             {
                                 isExist = true;
                                 break;
@@ -163,7 +161,6 @@ namespace DraveRia
                         }
                         if (cbGmailUseName.Text != "")
                         {
-                            GmailAccountList = null;
                             SaveAccount = SaveAccount + cbGmailUseName.Text;
                             GmailAccountList = SaveAccount.Split(',');
                             cbGmailUseName.Items.Add(cbGmailUseName.Text);
@@ -276,13 +273,13 @@ namespace DraveRia
                     btLogin.IsEnabled = true;
                     break;
                 case PMDomainStatus.PMDomainStatus_LogoutStarted:   //在 Jingle 登出
-                    InitWindow.MainPanel.lbServerStatus.Content = InitWindow.MainPanel.GetLanuageString("Disconnecting", "Disconnecting"); ;
+                    InitWindow.MainPanel.lbServerStatus.Content = InitWindow.MainPanel.GetLanuageString("Disconnecting", "Disconnecting");
                     InitWindow.MainPanel.lbServerStatus.Foreground = Brushes.Goldenrod;
                     btLogin.IsEnabled = false;
                     break;
 
                 case PMDomainStatus.PMDomainStatus_AccountError:   //在 Jingle 帳號錯誤
-                    InitWindow.MainPanel.lbServerStatus.Content = InitWindow.MainPanel.GetLanuageString("AccountError", "Account error"); ;
+                    InitWindow.MainPanel.lbServerStatus.Content = InitWindow.MainPanel.GetLanuageString("AccountError", "Account error");
                     InitWindow.MainPanel.lbServerStatus.Foreground = Brushes.Red;
                     btLogin.Content = InitWindow.MainPanel.GetLanuageString("Login", "Login");
                     btLogin.IsEnabled = true;
@@ -362,7 +359,7 @@ namespace DraveRia
                 }
                 // ApplicationIdle defers the reset until the UI is idle. Invoke still waits for it
                 // to run.
-                this.Dispatcher.Invoke((System.Action)delegate()
+                this.Dispatcher.Invoke(delegate()
                 {
 
                     InitWindow.MainPanel.StopStreaming();

@@ -1058,7 +1058,6 @@ namespace DraveRia
             else
             {
                 af.Close();
-                af = null;
                 af = new AboutForm();
             }
             af.Show();
@@ -1534,7 +1533,6 @@ namespace DraveRia
             else
             {
                 af.Close();
-                af = null;
                 af = new AboutForm();
             }
 
@@ -1542,7 +1540,7 @@ namespace DraveRia
             // places the window at the mouse cursor.
             if (!File.Exists(InitWindow.UIFolder + "\\Position.ini"))
             {
-                af.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;;
+                af.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
             }
             else
             {
@@ -1781,7 +1779,7 @@ namespace DraveRia
             {
                 GetIniFile getString = new GetIniFile(System.Windows.Forms.Application.StartupPath + @"\Language\" + Language + ".lng");
 
-                string str = Convert.ToString(getString.GetStrValue("Language", index, string.Empty));
+                string str = getString.GetStrValue("Language", index, string.Empty);
                 getString.Dispose();
 
                 if (str == string.Empty) str = Defaultstring;
@@ -1908,8 +1906,7 @@ namespace DraveRia
 			            lbLoginCode.Visibility = Visibility.Visible;
                         lbLoginCode.Margin = new Thickness(ui_position.GetIntValue("LoginCode", "Left", 145),ui_position.GetIntValue("LoginCode", "Top", 200), 0, 0);
 			            var bc = new System.Windows.Media.BrushConverter();
-			            string str = "#FF0000FF";
-			            lbLoginCode.Foreground = (System.Windows.Media.Brush)bc.ConvertFrom(str);	
+			            lbLoginCode.Foreground = (System.Windows.Media.Brush)bc.ConvertFrom("#FF0000FF");	
 		            }
 		            else
 			            lbLoginCode.Visibility = Visibility.Collapsed;
@@ -1969,8 +1966,7 @@ namespace DraveRia
             // second entry of Screen.AllScreens is taken as the extended screen.
             if(m_bMirrorMainDisplay == true)
             {
-                System.Drawing.Size PMS = System.Windows.Forms.SystemInformation.PrimaryMonitorSize;
-                nWidth=PMS.Width;
+                nWidth=System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Width;
                 nHeight=System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Height;
             }   
             else
@@ -2634,7 +2630,6 @@ namespace DraveRia
             else
             {
                 formAdvOpt.Close();
-                formAdvOpt = null;
                 formAdvOpt = new AdvancedOptions();
             }
             formAdvOpt.Show();
@@ -2741,7 +2736,7 @@ namespace DraveRia
         {
 
             m_bAutoAdj = false;
-            AutoAdjResOn.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black); ;
+            AutoAdjResOn.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
             AutoAdjResOff.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
 
             Dictionary<string, object> Val = new Dictionary<string, object>();
